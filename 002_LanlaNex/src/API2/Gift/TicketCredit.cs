@@ -1,0 +1,89 @@
+using System;
+using System.Text.Json.Serialization;
+
+
+
+namespace LanlaNex.API2.Gift;
+
+/// <summary>
+/// Ticket credit whose times arrive as millisecond offsets from 1970-01-01.
+/// </summary>
+public class TicketCredit
+{
+	[JsonPropertyName("id")]
+	public int id {get;}
+
+	[JsonPropertyName("amount")]
+	public int amount { get; }
+
+	[JsonPropertyName("expired")]
+	public DateTime expired { get; }
+
+	[JsonPropertyName("validAfter")]
+	public DateTime validAfter { get; }
+
+	[JsonPropertyName("unlimitedAmount")]
+	public bool unlimitedAmount { get; }
+	
+	[JsonPropertyName("requiredTitle")]
+	public string? requiredTitle { get; }
+
+	/// <summary>
+	/// Null when no expiry is set, meaning the offset is zero or less.
+	/// </summary>
+	private readonly bool? expiredState;
+	public bool? isExpired => expiredState;
+
+	public bool isValid { get; }
+
+	/// <summary>
+	/// Example: expired = 86400000 gives 1970-01-02. An int caps offsets at about 24.8 days after
+	/// the epoch.
+	/// </summary>
+	public TicketCredit(int id, int amount, int expired, int validAfter, bool unlimitedAmount, string requiredTitle)
+	{
+		var dtEpoch = new DateTime(1970, 1, 1);
+
+		this.id = id;
+		this.amount = amount;
+		var d = TimeSpan.FromMilliseconds(expired);
+		this.expired = dtEpoch + d;
+		if (this.expired > dtEpoch)
+			expiredState = this.expired < DateTime.Now;
+		else expiredState = null;
+		var v = TimeSpan.FromMilliseconds(validAfter);
+		this.validAfter = dtEpoch + v;
+		// A validAfter of zero or less counts as valid at once.
+		if (this.validAfter > dtEpoch)
+			isValid = this.validAfter  < DateTime.Now;
+		else isValid = true;
+		this.unlimitedAmount = unlimitedAmount;
+		this.requiredTitle = requiredTitle;
+	}
+	/// <summary>
+	/// Equality ignores id, amount and dates. Credits in the same state compare equal, which suits
+	/// grouping.
+	/// </summary>
+	public override bool Equals(object obj)
+	{
+		if (obj == null || !this.GetType().Equals(obj.GetType()))
+		{
+			return false;
+		}
+		else
+		{
+			TicketCredit objCredit = (TicketCredit)obj;
+
+			// return true if the fields match:
+			return  isExpired == objCredit.isExpired  &&
+					isValid == objCredit.isValid &&
+					unlimitedAmount == objCredit.unlimitedAmount;
+		}
+	}
+
+	public override int GetHashCode()
+	{
+		return isExpired.GetHashCode() + isValid.GetHashCode() +
+				unlimitedAmount.GetHashCode();
+	}
+}

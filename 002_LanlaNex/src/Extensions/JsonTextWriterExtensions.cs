@@ -1,0 +1,39 @@
+using Newtonsoft.Json;
+
+namespace LanlaNex.Extensions
+{
+    public static class JsonTextWriterExtensions
+    {
+
+        /// <summary>
+        /// xtension method that handles writing the name and value. If value is null it
+        /// writes a null value.
+        /// </summary>
+        /// <param name="tw">JsonTextWriter</param>
+        /// <param name="name">Name of Property</param>
+        /// <param name="value">Value of Property</param>
+        public static void WritePropertyNameAndValue(this JsonTextWriter tw, string name, object? value)
+        {
+            tw.WritePropertyName(name);
+            if (value != null)
+            {
+                // The value should be a primitive JSON type such as a string, number or bool. It
+                // is written as a single value, not expanded into an object.
+                tw.WriteValue(value);
+            }
+            else
+            {
+                tw.WriteNull();
+            }
+        }
+
+        /// <summary>
+        /// Same behavior as WritePropertyNameAndValue, under a shorter name.
+        /// </summary>
+        public static void Write(this JsonTextWriter tw, string name, object? value)
+        {
+            tw.WritePropertyNameAndValue(name, value);
+        }
+
+    }
+}

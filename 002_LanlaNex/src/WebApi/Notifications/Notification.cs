@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Text;
+using System.Text.Json;
+using System.Threading.Tasks;
+ 
+namespace LanlaNex.WebApi.Notifications
+{
+    public class Message
+    {
+        public string Title = "";
+        public string DisplayMessage = "";
+
+        /// <summary>
+        /// The private constructor means instances come only from Create.
+        /// </summary>
+        private Message()
+        {
+
+        }
+
+        public static Message Create(string title, string displayMessage)
+        {
+            return new Message { Title = title, DisplayMessage = displayMessage };
+        }
+    }
+
+    /// <summary>
+    /// Separate from ScheduleData.AppInfo; the two share a name but not their fields.
+    /// </summary>
+    public class AppInfo
+    {
+        public string AppName;
+        public string Firebase_ProjectId;
+    }
+
+    public class Client
+    {
+        /// <summary>
+        /// Posts {"UserJWT": token} and throws HttpRequestException on a non-success status before
+        /// the body is read.
+        /// </summary>
+        public async static Task<SenderInfoResponse> GetSenderInfo(string userJWT)
+        {
+            using (var http = new HttpClient())
+            {
+                using (var jsonContent = new StringContent(JsonSerializer.Serialize(new { UserJWT = userJWT }), Encoding.UTF8, "application/json"))
+                {
+                    var response = await http.PostAsync("https://app-api.example/notifications/SenderInfo", jsonContent);
+                    response.EnsureSuccessStatusCode();
+
+                    return SenderInfoResponse.FromApiEndPointResponse(await response.Content.ReadAsStringAsync());
+                }
+            }
+        }
+
+        public class SenderInfoResponse
+        {
+            public List<AppInfo> AppList = new List<AppInfo>();
+
+            public static SenderInfoResponse FromApiEndPointResponse(string json)
+            { 
+                return new SenderInfoResponse();
+            }
+        }
+    }    
+}

@@ -1,0 +1,6 @@
+namespace JalteNo.DataConversion
+{
+    public class DataConverter
+    {
+    }
+}
