@@ -1,5 +1,5 @@
 using System.Text.Json.Serialization;
-using LanlaNex.Extensions.CurrencyExtensions;
+using static LanlaNex.Extensions.CurrencyExtensions;
 using LanlaNex.API2;
 using LanlaNex.Version;
 

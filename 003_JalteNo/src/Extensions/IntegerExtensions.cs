@@ -5,7 +5,7 @@ namespace JalteNo.Extensions
         /// <summary>
         /// Bit 0 is the lowest bit; the shift count is masked to 0-31, so 32 tests bit 0.
         /// </summary>
-        public static bool IsBitSet(int value, int bitPosition)
+        public static bool IsBitSet(this int value, int bitPosition)
         {
             return (value & (1 << bitPosition)) != 0;
         }

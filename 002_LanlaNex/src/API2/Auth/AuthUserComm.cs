@@ -1,6 +1,4 @@
 using Newtonsoft.Json;
-using JalteNo.Exceptions;
-using JalteNo.Network;
 using System.Collections.Generic;
 using static LanlaNex.API2.Auth.AuthenticatedUsers;
 

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using JalteNo.Network;
 using System.Collections.Generic;
 
 namespace LanlaNex.API2.Auth

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using JalteNo.Exceptions;
 using JalteNo;
 using System.Collections.Generic;
 using System.Text.Json;

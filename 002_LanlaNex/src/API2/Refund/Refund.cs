@@ -7,7 +7,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LanlaNex.Extensions;
 using LanlaNex.ScheduleData;
-using static LanlaNex.Http.Requests;
 
 namespace LanlaNex.API2.Refund
 {
