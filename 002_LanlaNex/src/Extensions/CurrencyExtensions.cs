@@ -106,7 +106,8 @@ namespace LanlaNex.Extensions
         /// <summary>
         /// Formats hundredths as currency. For example, 1999 becomes 19.99 and then "$19.99" under
         /// default en-US settings. If the active negative pattern uses parentheses, they are
-        /// stripped and a leading "-" is added, so "($12.34)" becomes "-$12.34".
+        /// stripped and a leading "-" is added, so "($12.34)" becomes "-$12.34". With
+        /// removeCurrencySymbol the symbol is left out, so 1999 gives "19.99".
         /// </summary>
         public static string getFormattedValueFromX100(this int amountX100, string? type = null, bool removeCurrencySymbol = false)
         {
@@ -119,6 +120,10 @@ namespace LanlaNex.Extensions
                 {
                     formattedAmount = "-" + formattedAmount;
                 }
+            }
+            if (removeCurrencySymbol)
+            {
+                formattedAmount = formattedAmount.Replace(mainInfo.NumberFormat.CurrencySymbol, string.Empty).Trim();
             }
             return formattedAmount;
         }

@@ -412,6 +412,14 @@ namespace LanlaNex.ScheduleData
             this.graphics = graphics;
             this.giftSettings= GiftSettings;
             this.extraInfo = extraInfo;
+
+            // Each title and show gets a back reference, so they can reach this location's
+            // sales minutes and time zone offset.
+            foreach (Title title in titles ?? new List<Title>())
+            {
+                title.parent = this;
+                title.shows?.ForEach(show => show.parent = title);
+            }
         }
 
         /// <summary>

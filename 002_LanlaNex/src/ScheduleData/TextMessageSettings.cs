@@ -2,15 +2,11 @@ using System.Text.Json.Serialization;
 
 namespace LanlaNex.ScheduleData;
 
-/// <summary>
-/// The JSON names are swapped relative to the fields: "textOnOrderReady" binds TextOnPurchase and
-/// "textOnPurchase" binds TextOnOrderReady.
-/// </summary>
 public class TextMessageSettings
 {
-	[JsonPropertyName("textOnOrderReady")]
-	public bool TextOnPurchase;
 	[JsonPropertyName("textOnPurchase")]
+	public bool TextOnPurchase;
+	[JsonPropertyName("textOnOrderReady")]
 	public bool TextOnOrderReady;
 
 	/// <summary>

@@ -90,9 +90,9 @@ namespace LanlaNex.Version
 
             foreach (var featureBirthday in _featureDates)
             {
-                // Requires a build strictly later than the date. A comparison with a null date is
+                // Requires a build on or after the date. A comparison with a null date is
                 // false, so such features are never listed.
-                if (version > featureBirthday.Value)
+                if (version >= featureBirthday.Value)
                 {
                     yield return featureBirthday.Key;
                 }
