@@ -17,9 +17,9 @@ namespace LanlaNex.Extensions
             tw.WritePropertyName(name);
             if (value != null)
             {
-                // The value should be a primitive JSON type such as a string, number or bool. It
-                // is written as a single value, not expanded into an object.
-                tw.WriteValue(value);
+                // A primitive is written as a single value; an object is written as a nested JSON
+                // object, its own Newtonsoft attributes naming the keys.
+                Newtonsoft.Json.Linq.JToken.FromObject(value).WriteTo(tw);
             }
             else
             {

@@ -29,10 +29,7 @@ namespace LanlaNex.API2.Concession
         [JsonProperty("cooktimeSecs")] public int cooktimeSecs { get; }
 
 
-        /// <summary>
-        /// Returns 0 whatever cooktimeSecs holds.
-        /// </summary>
-        public int GetCookTime => 0;
+        public int GetCookTime => cooktimeSecs;
 
 
         /// <summary>

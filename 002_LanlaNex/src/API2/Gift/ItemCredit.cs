@@ -34,7 +34,7 @@ public class ItemCredit
 	public bool? isExpired;
 	public bool isValid;
 
-	public ItemCredit(int id, int amount, int expires, int validAfter, bool unlimitedAmount, string itemName, long? itemNameId)
+	public ItemCredit(int id, int amount, long expires, long validAfter, bool unlimitedAmount, string itemName, long? itemNameId)
 	{
 		var dtEpoch = new DateTime(1970, 1, 1);
 

@@ -37,10 +37,9 @@ public class TicketCredit
 	public bool isValid { get; }
 
 	/// <summary>
-	/// Example: expired = 86400000 gives 1970-01-02. An int caps offsets at about 24.8 days after
-	/// the epoch.
+	/// Example: expired = 86400000 gives 1970-01-02.
 	/// </summary>
-	public TicketCredit(int id, int amount, int expired, int validAfter, bool unlimitedAmount, string requiredTitle)
+	public TicketCredit(int id, int amount, long expired, long validAfter, bool unlimitedAmount, string requiredTitle)
 	{
 		var dtEpoch = new DateTime(1970, 1, 1);
 

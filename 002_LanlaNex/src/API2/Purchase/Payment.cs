@@ -205,9 +205,7 @@ namespace LanlaNex.API2.Purchase
             jw.WritePropertyNameAndValue("expirationYear", expirationYear);
             jw.WritePropertyNameAndValue("expirationMonth", expirationMonth);
             jw.WritePropertyNameAndValue("cvv", cvv);
-            // This JSON key is spelled differently from the avsStreet property and its attribute
-            // name, so renaming either one changes what is sent.
-            jw.WritePropertyNameAndValue("avsSreet", avsStreet);
+            jw.WritePropertyNameAndValue("avsStreet", avsStreet);
             jw.WritePropertyNameAndValue("avsPostal", avsPostal);
             jw.WritePropertyNameAndValue("nameOnCard", nameOnCard);
             jw.WriteEndObject();

@@ -87,9 +87,7 @@ namespace LanlaNex.API2.Refund
                             // Any type other than "gift" or "credit" gets an empty label here, so
                             // its line starts with a bare colon.
                             strs.Add($"   {method.GetDisplayString()}: {method.last4}");
-                            // The amount is printed as the raw hundredths value, so 1250 shows as
-                            // "1250" rather than a formatted currency amount.
-                            strs.Add($"   Amount: {method.refundAmountX100}");
+                            strs.Add($"   Amount: {method.refundAmountX100.getFormattedValueFromX100()}");
                             strs.Add("");
                         }
                     }
