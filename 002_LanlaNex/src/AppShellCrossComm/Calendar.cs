@@ -31,46 +31,36 @@ namespace LanlaNex.AppShellCrossComm
             }
 
             /// <summary>
-            /// The "message" key must be present, or ToString is called on null. isDisabled is
-            /// never read here and stays false.
+            /// The "message" key must be present, or ToString is called on null. A key that is
+            /// missing or not a boolean leaves its field false.
             /// </summary>
             public Response(JObject obj)
             {
                 message = obj.SelectToken("message").ToString();
 
-                bool found = false;
-                JToken token = obj.SelectToken("isDisabled");
+                JToken token = obj.SelectToken("worked");
                 if (token != null)
                 {
                     try
                     {
                         worked = (bool)token;
-                        found = true;
                     }
                     catch (Exception)
                     {
                     }
                 }
 
-                if (!found)
+                token = obj.SelectToken("isDisabled");
+                if (token != null)
                 {
-                    token = obj.SelectToken("worked");
-                    if (token != null)
+                    try
                     {
-                        try
-                        {
-                            worked = (bool)token;
-                            found = true;
-                        }
-                        catch (Exception)
-                        {
-                        }
+                        isDisabled = (bool)token;
+                    }
+                    catch (Exception)
+                    {
                     }
                 }
-
-                // worked ends false whenever no readable boolean is found.
-                if (!found)
-                { worked = false; }
             }
             public string ToJson()
             {

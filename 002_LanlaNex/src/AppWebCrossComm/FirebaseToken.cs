@@ -35,9 +35,7 @@ namespace LanlaNex.AppWebCrossComm
                 {
                     jw.WriteStartObject();
                     jw.Write("type", type);
-
-                    // Only the type tag is written; token is not serialized, so a written response
-                    // reparses with an empty token.
+                    jw.Write("fcmToken", token);
                     jw.WriteEndObject();
                     jw.Flush();
 

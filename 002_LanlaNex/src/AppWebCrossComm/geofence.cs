@@ -280,9 +280,7 @@ namespace LanlaNex.AppWebCrossComm
             {
                 try{
                     GeofenceTransition = DateTimeUtil.ValueFromObject<int>(obj, "geofenceTransition");
-                    // Read as non-nullable int, so a missing errorCode becomes 0 instead of null
-                    // after a round trip.
-                    ErrorCode = DateTimeUtil.ValueFromObject<int>(obj, "errorCode");
+                    ErrorCode = DateTimeUtil.ValueFromObject<int?>(obj, "errorCode");
                     ErrorMessage = DateTimeUtil.ValueFromObject<string?>(obj, "errorMessage");
                     JToken? fencesToken = obj.SelectToken("triggeredFences");
                     if (fencesToken != null)

@@ -38,6 +38,12 @@ namespace LanlaNex.WebApi.Notifications
     public class Client
     {
         /// <summary>
+        /// Where GetSenderInfo posts; point it at another server (such as stubs/NotificationsApi)
+        /// before calling.
+        /// </summary>
+        public static string SenderInfoAddress = "https://app-api.example/notifications/SenderInfo";
+
+        /// <summary>
         /// Posts {"UserJWT": token} and throws HttpRequestException on a non-success status before
         /// the body is read.
         /// </summary>
@@ -47,7 +53,7 @@ namespace LanlaNex.WebApi.Notifications
             {
                 using (var jsonContent = new StringContent(JsonSerializer.Serialize(new { UserJWT = userJWT }), Encoding.UTF8, "application/json"))
                 {
-                    var response = await http.PostAsync("https://app-api.example/notifications/SenderInfo", jsonContent);
+                    var response = await http.PostAsync(SenderInfoAddress, jsonContent);
                     response.EnsureSuccessStatusCode();
 
                     return SenderInfoResponse.FromApiEndPointResponse(await response.Content.ReadAsStringAsync());
@@ -59,9 +65,13 @@ namespace LanlaNex.WebApi.Notifications
         {
             public List<AppInfo> AppList = new List<AppInfo>();
 
+            /// <summary>
+            /// Reads {"AppList":[{"AppName":...,"Firebase_ProjectId":...}]}; a missing list stays
+            /// empty.
+            /// </summary>
             public static SenderInfoResponse FromApiEndPointResponse(string json)
             { 
-                return new SenderInfoResponse();
+                return JsonSerializer.Deserialize<SenderInfoResponse>(json, new JsonSerializerOptions { IncludeFields = true }) ?? new SenderInfoResponse();
             }
         }
     }    
