@@ -1,6 +1,6 @@
-using ObveDex.Communication.Messaging;
+using static ObveDex.Communication.Messaging;
 using Plugin.NFC;
-using LanlaNex.AppWebCrossComm.Geofence;
+using static LanlaNex.AppWebCrossComm.Geofence;
 
 namespace ObveDex
 {
@@ -129,6 +129,17 @@ namespace ObveDex
              DateTime? notifyTime  = null,
              TimeSpan? repeatInterval = null)
         {
+            // Shown at once; no caller schedules one for later.
+            var context = Android.App.Application.Context;
+            var notification = new AndroidX.Core.App.NotificationCompat.Builder(context, "default")
+                .SetSmallIcon(Android.Resource.Drawable.IcDialogInfo)
+                .SetContentTitle(title)
+                .SetSubText(subtitle)
+                .SetContentText(description)
+                .SetGroup(group)
+                .SetAutoCancel(true)
+                .Build();
+            AndroidX.Core.App.NotificationManagerCompat.From(context).Notify(id, notification);
         }
 
         private void SendAppleUserCreds()

@@ -1,6 +1,3 @@
-using Android.Graphics.Pdf;
-using Android.Service.Autofill;
-using Android.Widget;
 using Newtonsoft.Json;
 using LanlaNex.Extensions;
 using System.Text;

@@ -1,4 +1,3 @@
-using Microsoft.Maui.ApplicationModel.Communication;
 using Newtonsoft.Json;
 using Plugin.NFC;
 using LanlaNex.Extensions;

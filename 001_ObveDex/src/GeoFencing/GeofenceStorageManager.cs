@@ -1,7 +1,7 @@
 using Microsoft.Maui.Storage;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using LanlaNex.AppWebCrossComm.Geofence;
+using static LanlaNex.AppWebCrossComm.Geofence;
 using System.Text;
 
 namespace ObveDex.GeoFencing
