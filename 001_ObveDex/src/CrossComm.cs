@@ -88,10 +88,7 @@ namespace ObveDex
                         CrossComm.ShareData(postData);
                         break;
                     case "FIREBASE_GET_TOKEN":
-                        // This computes the token response and discards it. Only FIREBASE_GETTOKEN
-                        // returns it to the page.
-                        CrossComm.FirebaseTokenSend(webView);
-                        break;
+                        return new LanlaNex.AppWebCrossComm.FirebaseToken.GetTokenResponse(webView.FcmToken).ToJson();
                     case "PHONE_DIAL_REQUEST":
                         CrossComm.DialPhone(postData);
                         break;
@@ -112,6 +109,12 @@ namespace ObveDex
                         break;
                     case "QUIT":
                         Microsoft.Maui.Controls.Application.Current?.Quit();
+                        break;
+                    case "ACCESS_LOCATION_ALWAYS":
+                        CrossComm.GetLocationAlwaysPermission(webView);
+                        break;
+                    case "GEOFENCE_ADD":
+                        CrossComm.AddGeoFencingLocations(postData);
                         break;
                     case "RTNPAGE_CONNECTED":
                         CrossComm.CYVORAPageConnected(webView);
@@ -145,8 +148,14 @@ namespace ObveDex
             new LanlaNex.AppWebCrossComm.BeaconRanging.Request(postData);
         }
 
+        /// <summary>
+        /// Stores the fence and registers it with the platform's geofencing.
+        /// </summary>
         public static void AddGeoFencingLocations(JObject postData)
         {
+            var request = new LanlaNex.AppWebCrossComm.Geofence.AddRequest(postData);
+            GeoFencing.GeofenceStorageManager.Instance.AddGeofence(request);
+            GeoFencing.GeofenceBroadcastReceiver.Register(request);
         }
 
         public static void SignIn_Google()
@@ -433,8 +442,19 @@ namespace ObveDex
 
     internal class FirebaseManager
     {
-        public void GetToken()
+        /// <summary>
+        /// Fetches this install's messaging token from Firebase and hands it to the web view.
+        /// </summary>
+        public async void GetToken()
         {
+            try
+            {
+                CrossPlatformWebview.Instance.FcmToken = await Firebase.Messaging.FirebaseMessaging.Instance.GetToken();
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("GetToken ex=" + ex.Message);
+            }
         }
     }
 }

@@ -16,7 +16,10 @@ try
         while ((line = Console.ReadLine()) != null)
         {
             var input = line;
-            Looper.MainLooper.Post(() => device.Act(input));
+            Looper.MainLooper.Post(() =>
+            {
+                if (!device.Activity.IsFinishing) device.Act(input);
+            });
         }
         Looper.MainLooper.Post(() => inputEnded = true);
     }) { IsBackground = true }.Start();
