@@ -68,15 +68,13 @@ namespace Android.OS
             {
                 while (true)
                 {
-                    if (_queue.TryTake(out var action, HasDelayedWork ? 50 : 0) || _queue.TryTake(out action, done() ? 0 : 50))
+                    if (!_queue.TryTake(out var action))
                     {
-                        action();
-                        if (_queue.Count == 0) Idle?.Invoke();
+                        if (done()) return;
+                        if (!_queue.TryTake(out action, 50)) continue;
                     }
-                    else if (done())
-                    {
-                        return;
-                    }
+                    action();
+                    if (_queue.Count == 0) Idle?.Invoke();
                 }
             }
             finally

@@ -119,13 +119,13 @@ public class DeviceJobTests
     {
         var first = PageMessages(Run("""{"type":"FIREBASE_GETTOKEN"}""", """{"type":"FIREBASE_GET_TOKEN"}"""));
         Assert.Equal(first[0]["token"]!.ToString(), first[1]["fcmToken"]!.ToString());
-        Assert.Equal(await_token(), first[0]["token"]!.ToString());
+        Assert.Equal(FirebaseToken(), first[0]["token"]!.ToString());
 
         var refreshed = PageMessages(Run("fcm fresh-token", """{"type":"FIREBASE_GET_TOKEN"}"""));
         Assert.Equal(("FIREBASE_GETTOKEN", "fresh-token"), (refreshed[0]["type"]!.ToString(), refreshed[0]["token"]!.ToString()));
         Assert.Equal(("FIREBASE_GET_TOKEN_RESPONSE", "fresh-token"), (refreshed[1]["type"]!.ToString(), refreshed[1]["fcmToken"]!.ToString()));
 
-        static string await_token() => Firebase.Messaging.FirebaseMessaging.Instance.GetToken().Result;
+        static string FirebaseToken() => Firebase.Messaging.FirebaseMessaging.Instance.GetToken().Result;
     }
 
     [Fact]
