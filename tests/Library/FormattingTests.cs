@@ -17,7 +17,7 @@ public class FormattingTests
         Assert.Equal("-$12.34", (-1234).getFormattedValueFromX100());
         Assert.Equal("$0.00", ((int?)null).getFormattedValueFromX100Nullable());
         Assert.Equal("$12.34", 12.345m.getFormattedValue());
-        Assert.Equal("$0.28", 0.29d.getFormattedValue());
+        Assert.Equal("$0.29", 0.29d.getFormattedValue());
         Assert.Equal("1,234", 123400.getFormattedNumberFromX100());
         Assert.Equal("15.50", 1550.getFormattedNumberFromX100());
 

@@ -152,9 +152,8 @@ namespace LanlaNex.Extensions
 
         public static string getFormattedValue(this double amount, string? type = null, bool removeCurrencySymbol = false)
         {
-            // Also truncated. A double product can land just below a whole number: 0.29 * 100 is
-            // 28.999999999999996, which becomes 28.
-            return ((int)(amount * 100d)).getFormattedValueFromX100(type, removeCurrencySymbol);
+            // Truncated on the same digits as the decimal overload, so 0.29 gives "$0.29".
+            return ((decimal)amount).getFormattedValue(type, removeCurrencySymbol);
         }
 
         /// <summary>
