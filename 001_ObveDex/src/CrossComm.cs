@@ -328,8 +328,8 @@ namespace ObveDex
 
                 try
                 {
-                    // bkLocation is filled from the LocationWhenInUse status, not LocationAlways.
-                    bkLocation = await Permissions.CheckStatusAsync<Permissions.LocationWhenInUse>();
+                    // bkLocation is the background (LocationAlways) status.
+                    bkLocation = await Permissions.CheckStatusAsync<Permissions.LocationAlways>();
                 }
                 catch (Exception ex) { Console.WriteLine("PermissionCheck ex=" + ex.Message); }
 

@@ -141,6 +141,8 @@ public class DeviceJobTests
     {
         var check = Only(Run($"grant {Notifications}", $"deny {Coarse}", $"grant {Fine}", """{"type":"PERMISSION_CHECK_REQUEST"}"""));
         Assert.Equal((3, 1, 3, 1, 0), ((int)check["messaging"]!, (int)check["coarseLocation"]!, (int)check["fineLocation"]!, (int)check["locationWhenInUse"]!, (int)check["camera"]!));
+        var foregroundOnly = Only(Run($"grant {Coarse}", $"grant {Fine}", "deny android.permission.ACCESS_BACKGROUND_LOCATION", """{"type":"PERMISSION_CHECK_REQUEST"}"""));
+        Assert.Equal(1, (int)foregroundOnly["locationWhenInUse"]!);
 
         Assert.Equal(PermissionStatus.Granted, CrossComm.AndroidPermissionConv(Android.Content.PM.Permission.Granted));
         Assert.Equal(PermissionStatus.Denied, CrossComm.AndroidPermissionConv(Android.Content.PM.Permission.Denied));

@@ -78,7 +78,8 @@ namespace ObveDex.Communication
                 }
                 catch
                 {
-
+                    // BaseResponse.ToJson turns the failure into an error reply.
+                    throw;
                 }
             }
 

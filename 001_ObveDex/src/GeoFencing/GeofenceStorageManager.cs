@@ -169,6 +169,8 @@ namespace ObveDex.GeoFencing
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                // The file was not written, so the list in memory is the one to keep.
+                isDataValid = true;
             }
         }
 
