@@ -64,12 +64,16 @@ public class CheckoutTests
         Assert.Equal("jwt-1", json["authenticatedUsers"]![0]!["jwt"]!.Value<string>());
         Assert.Equal("ticket", json["RewardCreditAdjusts"]![0]!["CreditType"]!.Value<string>());
         Assert.Equal("QkFTRTY0", json["payments"]![1]!["cardNumberBase64"]!.Value<string>());
+
+        var reply = System.Text.Json.JsonSerializer.Deserialize<PurchaseResponse>("""{"receiptNumber":5,"code":3,"exception":{"code":1,"message":"declined","exception":{"code":2,"message":"card expired"}}}""")!;
+        Assert.Equal(("declined", "card expired"), (reply.firstExceptionMessage, reply.exception!.innerException!.message));
     }
 
     [Fact]
     public void Each_payment_kind_writes_its_own_keys()
     {
-        var card = Written(new NonSecurePayment(1250, "4111111111111111", 2030, 4, 12, "1 Main St", "12345", "Ann Lee"));
+        var card = Written(new NonSecurePayment(1250, "4111111111111111", 2030, 4, "012", "1 Main St", "12345", "Ann Lee"));
+        Assert.Equal("012", card["cvv"]!.Value<string>());
         Assert.Equal("1 Main St", card["avsStreet"]!.Value<string>());
         Assert.Null(card["avsSreet"]);
         Assert.Equal("creditCardNonSecure", card["type"]!.Value<string>());

@@ -48,6 +48,12 @@ public class LoyaltyRefundTests
         Assert.Equal(new long[] { 11, 10, 10, 12, 12 }, items.creditList.Select(a => a.CreditID));
         Assert.All(items.creditList, a => Assert.Equal(("item", 1), (a.CreditType, a.ChangeAmount)));
         Assert.Equal(new long[] { 500 }, items.idsToRemove);
+        var twoCards = JsonConvert.DeserializeObject<AuthenticatedUser>("""
+            {"id":"u2","verified":true,"loyaltyCards":[{"itemCredits":[{"id":20,"amount":1,"expires":0,"validAfter":0,"itemNameId":700}]},
+              {"itemCredits":[{"id":21,"amount":1,"expires":0,"validAfter":0,"itemNameId":700}]}]}
+            """)!.GetRewardCreditsFromItemIDs(new List<long> { 700, 700 });
+        Assert.Equal(new long[] { 20, 21 }, twoCards.creditList.Select(a => a.CreditID));
+        Assert.Empty(twoCards.idsToRemove);
 
         Assert.Equal(3, user.RedeemableAmount(500));
         Assert.Equal(999, user.RedeemableAmount(600));
@@ -71,7 +77,7 @@ public class LoyaltyRefundTests
 
     const string RefundJson = """
     {"worked":true,"amountX100":4350,
-     "refundSettings":{"refundsEnabled":true,"allowTicketFeeRefunds":true,"allowTransactionFeeRefunds":true,"allowConcessionRefunds":false,"allowTicketRefunds":true},
+     "refundSettings":{"refundsEnabled":true,"allowTicketFeeRefunds":true,"allowTransactionFeeRefunds":true,"allowConcessionRefunds":false,"allowTicketRefunds":true,"AllowRefundsBeforeTimeMintues":30},
      "refundItems":{"tickets":[{"perfId":7,"id":1,"amount":2,"pricex100":1500}],"concessions":[{"id":5,"amountX100":200,"priceX100":450}],
                     "fees":[{"id":6,"amountX100":100,"priceX100":150}],"taxes":[{"id":7,"amountX100":300,"priceX100":250}]},
      "nonRefundedItems":{},
@@ -88,6 +94,7 @@ public class LoyaltyRefundTests
         Assert.Equal((3000, 900, 150, 250), (items.ticketTotal, items.concTotal, items.feeTotal, items.taxTotal));
         Assert.True(response.hasRefundedItems);
         Assert.False(response.hasNonRefundedItems);
+        Assert.Equal(30, response.refundSettings.AllowRefundsBeforeTimeMintues);
 
         Assert.Equal(new[] { "Details:", "", "   Credit: 1111", "   Amount: $12.50", "", "   Gift: 9999", "   Amount: $31.00", "",
             "Refund Total: $43.50", "Refund Transaction?" }, response.GetDisplayStrings(true, false, false));

@@ -135,6 +135,8 @@ public class RequestsTests
         Assert.Null(body["addresses"]![0]!["type"]);
         Assert.Null(body["middleName"]);
         Assert.False(new CardRegistration.RegisterResponse(JObject.Parse("""{"message":"x"}""")).worked);
+        var read = STJ.Deserialize<CardRegistration>("""{"exists":true,"firstName":"Ann","doNotEmail":null,"id":5}""")!;
+        Assert.Equal(("Ann", false), (read.firstName, read.doNotEmail));
 
         var loyalty = STJ.Serialize(new RegisterLoyalty(null!, "6000", "Ann", "Lee", "1 Main", null!, "Springfield", "IL", "12345", "r1", "a@example.com", "1990-05-01", true));
         Assert.Contains("\"DOB\":\"1990-05-01\"", loyalty);
@@ -150,12 +152,14 @@ public class RequestsTests
     [Theory]
     [InlineData("4111 1111 1111 1111", "Visa", "Visa")]
     [InlineData("3714 496353 98431", "Amex", "American Express")]
+    [InlineData("3530111333300000", "??", "Unknown")]
     [InlineData("6011000990139424", "Disc", "Discover")]
     [InlineData("6221260000000000", "Disc", "Discover")]
     [InlineData("6229250000000000", "Disc", "Discover")]
     [InlineData("6229260000000000", "??", "Unknown")]
     [InlineData("2221000000000009", "M/C", "MasterCard")]
     [InlineData("2720990000000000", "M/C", "MasterCard")]
+    [InlineData("2500000000000001", "M/C", "MasterCard")]
     [InlineData("2721000000000000", "??", "Unknown")]
     [InlineData("5500 0000 0000 0004", "M/C", "MasterCard")]
     public void L14_Card_types_follow_their_number_ranges(string number, string shortName, string longName)
@@ -231,6 +235,7 @@ public class RequestsTests
         Assert.Equal((true, "****1111"), (worldPay.approved, worldPay.maskedCardNumber));
         var heartland = JsonConvert.DeserializeObject<HeartlandPaymentResponse>("""{"paymentReference":"r","details":{"cardLast4":"1111","expiryMonth":"04"}}""")!;
         Assert.Equal("04", heartland.paymentDetails.expiryMonth);
+        Assert.Equal("04", STJ.Deserialize<HeartlandPaymentResponse>("""{"paymentReference":"r","details":{"cardLast4":"1111","expiryMonth":"04"}}""")!.paymentDetails.expiryMonth);
         var error = new HeartlandPaymentError(true, new() { new(null!, "declined") });
         Assert.Equal(("unknown", "declined"), (error.reasons[0].code, error.reasons[0].message));
         Assert.Empty(new HeartlandPaymentError(true, null!).reasons);

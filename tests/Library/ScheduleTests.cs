@@ -25,6 +25,7 @@ public class ScheduleTests
         Assert.All(chain.chainInfo.locations, l => Assert.Equal("ch9", l.chainId));
         Assert.False(chain.appleLoginEnabled);
         Assert.Equal("rgba(10, 20, 30, 1)", chain.formattedLogoBackground);
+        Assert.Null(JsonConvert.DeserializeObject<Chain>(json.Replace("\"255, 10, 20, 30\"", "null"))!.formattedLogoBackground);
     }
 
     [Fact]

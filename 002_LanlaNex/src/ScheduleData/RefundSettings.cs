@@ -54,7 +54,8 @@ namespace LanlaNex.ScheduleData
         }
 
         /// <summary>
-        /// Newtonsoft path. It reads each key through ValueFromToken with camelCase key names.
+        /// Newtonsoft path. It reads each key through ValueFromToken with camelCase key names, and the
+        /// refund window under its declared name.
         /// </summary>
         public RefundSettings(JToken obj)
         {
@@ -64,7 +65,7 @@ namespace LanlaNex.ScheduleData
             AllowTransactionFeeRefunds = obj.ValueFromToken<bool>("allowTransactionFeeRefunds");
             AllowConcessionRefunds = obj.ValueFromToken<bool>("allowConcessionRefunds");
             AllowTicketRefunds = obj.ValueFromToken<bool>("allowTicketRefunds");
-            AllowRefundsBeforeTimeMintues = obj.ValueFromToken<int>("allowRefundsBeforeTimeMinutes");
+            AllowRefundsBeforeTimeMintues = obj.ValueFromToken<int>("AllowRefundsBeforeTimeMintues");
         }
 
         /// <summary>

@@ -69,7 +69,7 @@ namespace LanlaNex.ScheduleData
                     // Picks out every run of digits, so separators and any surrounding text are
                     // ignored.
                     Regex r = new Regex(@"(?:\d{1,})");
-                    var result = r.Matches(logoBackgroundForAnimation);
+                    var result = r.Matches(logoBackgroundForAnimation ?? string.Empty);
 
                     try
 					{
@@ -85,7 +85,7 @@ namespace LanlaNex.ScheduleData
                             int green = int.Parse(result[2].Value);
                             int blue = int.Parse(result[3].Value);
 
-                            _formattedLogoBackground = $"rgba({red}, {green}, {blue}, {alpha})";
+                            _formattedLogoBackground = $"rgba({red}, {green}, {blue}, {alpha.ToString(System.Globalization.CultureInfo.InvariantCulture)})";
                         }
                     }
                     catch (Exception e)

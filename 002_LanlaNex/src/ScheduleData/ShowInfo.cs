@@ -61,9 +61,9 @@ public class ShowInfo
 
 		foreach (List<int> l in allTickets)
 		{
-			// Only each list is checked for being contained in the first one. With equal lengths,
-			// a repeated entry can still make two different sets pass.
-			if (!l.All(allTickets[0].Contains))
+			// Each list and the first must hold each other's entries, so a repeated entry cannot
+			// hide a ticket that only one of them offers.
+			if (!l.All(allTickets[0].Contains) || !allTickets[0].All(l.Contains))
 			{
 				allSeatsSameTickets = false;
 				return;

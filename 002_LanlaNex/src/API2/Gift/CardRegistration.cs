@@ -38,10 +38,13 @@ public class CardRegistration
 	public DateTime? dob { get; set; }
 
 	[JsonPropertyName("doNotEmail")]
-	public Boolean doNotEmail { get; set; }
+	public Boolean? doNotEmail { get; set; }
 
 	[JsonPropertyName("email")]
 	public string email { get; set; }
+
+	[JsonPropertyName("id")]
+	public long? id { get; }
 
 	public CardRegistration()
 	{
@@ -71,8 +74,7 @@ public class CardRegistration
 	}
 
 	/// <summary>
-	/// Used by System.Text.Json. A null or absent doNotEmail becomes false, and id is accepted but
-	/// not stored.
+	/// Used by System.Text.Json. A null or absent doNotEmail becomes false.
 	/// </summary>
 	[System.Text.Json.Serialization.JsonConstructor]
 	public CardRegistration(
@@ -96,6 +98,7 @@ public class CardRegistration
 		this.doNotEmail = doNotEmail == true ? true : false ;
 		this.email = email;
 		this.exists = exists;
+		this.id = id;
 	}
 
 	public class RegisterResponse {

@@ -48,12 +48,12 @@ public class ItemCredit
 		if (expires == 0)
 			this.isExpired = false;
 		else if (this.expires > dtEpoch)
-			this.isExpired = this.expires < DateTime.Now;
+			this.isExpired = this.expires < DateTime.UtcNow;
 		else this.isExpired = null;
 		var v = TimeSpan.FromMilliseconds(validAfter);
 		this.validAfter = dtEpoch + v;
 		if (this.validAfter > dtEpoch)
-			isValid = this.validAfter < DateTime.Now;
+			isValid = this.validAfter < DateTime.UtcNow;
 		else isValid = true;
 		this.unlimitedAmount = unlimitedAmount;
 		this.itemName = itemName;

@@ -48,13 +48,13 @@ public class TicketCredit
 		var d = TimeSpan.FromMilliseconds(expired);
 		this.expired = dtEpoch + d;
 		if (this.expired > dtEpoch)
-			expiredState = this.expired < DateTime.Now;
+			expiredState = this.expired < DateTime.UtcNow;
 		else expiredState = null;
 		var v = TimeSpan.FromMilliseconds(validAfter);
 		this.validAfter = dtEpoch + v;
 		// A validAfter of zero or less counts as valid at once.
 		if (this.validAfter > dtEpoch)
-			isValid = this.validAfter  < DateTime.Now;
+			isValid = this.validAfter  < DateTime.UtcNow;
 		else isValid = true;
 		this.unlimitedAmount = unlimitedAmount;
 		this.requiredTitle = requiredTitle;

@@ -227,6 +227,8 @@ public class AuthenticatedUser : DataConverter
             var amtOfId = ids.Where(e=>e == id).Count();
             var alreadCounted = 0;
             for (var q =0;q < amtOfId;q++) {
+                // The running sum goes on across the cards, as q does.
+                var sumOfItems = 0;
                 foreach (var loyaltyCard in loyaltyCards) {
                     var gotRedeemables = loyaltyCard.itemCredits
                     .Where(e=>e.itemNameId == id && e.isValid && ! e.isExpired.GetValueOrDefault())
@@ -234,7 +236,6 @@ public class AuthenticatedUser : DataConverter
                     // expires in order
                     gotRedeemables.Sort((ItemCredit a, ItemCredit b)=>b.expires.CompareTo(a.expires));
 
-                    var sumOfItems = 0;
                     var countedThisItem = false;
                     foreach ( var item in gotRedeemables ) {
                         sumOfItems += item.amount;

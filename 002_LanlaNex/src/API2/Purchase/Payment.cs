@@ -166,15 +166,14 @@ namespace LanlaNex.API2.Purchase
         [JsonProperty("cardNumber")]
         public string cardNumber { get; }
         /// <summary>
-        /// Expiry and CVV are sent as ints, so a CVV with leading zeros loses them. For example,
-        /// 012 is sent as 12.
+        /// Expiry is sent as ints; the CVV is a string, so "012" keeps its leading zero.
         /// </summary>
         [JsonProperty("expirationYear")]
         public int expirationYear { get; }
         [JsonProperty("expirationMonth")]
         public int expirationMonth { get; }
         [JsonProperty("cvv")]
-        public int cvv { get; }
+        public string cvv { get; }
         [JsonProperty("avsStreet")]
         public string avsStreet { get; }
         [JsonProperty("avsPostal")]
@@ -183,7 +182,7 @@ namespace LanlaNex.API2.Purchase
         public string nameOnCard { get; }
 
 
-        public NonSecurePayment(int chargeAmountx100, string cardNumber, int expirationYear, int expirationMonth, int cvv, string avsStreet, string avsPostal, string nameOnCard)
+        public NonSecurePayment(int chargeAmountx100, string cardNumber, int expirationYear, int expirationMonth, string cvv, string avsStreet, string avsPostal, string nameOnCard)
         {
             this.chargeAmountx100 = chargeAmountx100;
             this.cardNumber = cardNumber;

@@ -56,10 +56,10 @@ public class PurchaseResponse
 /// </summary>
 public class PurchaseException
 {
-    public PurchaseException(int code, PurchaseException? exception, string? message, string? target)
+    public PurchaseException(int code, [Newtonsoft.Json.JsonProperty("exception")] PurchaseException? innerException, string? message, string? target)
     {
         this.code = code;
-        innerException = exception;
+        this.innerException = innerException;
         this.message = message;
         this.target = target;
     }

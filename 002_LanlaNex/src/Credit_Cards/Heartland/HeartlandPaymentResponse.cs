@@ -16,10 +16,10 @@ public class HeartlandPaymentResponse
 	[JsonPropertyName("details")]
 	public Details paymentDetails { get; }
 
-	public HeartlandPaymentResponse(string paymentReference, Details details)
+	public HeartlandPaymentResponse(string paymentReference, [Newtonsoft.Json.JsonProperty("details")] Details paymentDetails)
 	{
 		this.paymentReference = paymentReference;
-		paymentDetails = details;
+		this.paymentDetails = paymentDetails;
 	}
 
 	/// <summary>

@@ -68,7 +68,8 @@ public static class DetectCardType
 		},              //start with 4
 		{
 			CreditCardType.amex, [
-				["34", "37"]
+				["34"],
+				["37"]
 			]
 		},       //start with 34 or 37
 		{
@@ -84,6 +85,7 @@ public static class DetectCardType
 				["51","55"],
 				["2221","2229"],
 				["223","229"],
+				["23","26"],
 				["270","271"],
 				["2720"]
 			]
