@@ -54,10 +54,10 @@ namespace JalteNo.Extensions
                 ObjectType == typeof(decimal) )
                 return true;
             
-            var n = Nullable.GetUnderlyingType(ObjectType);
+            var underlyingType = Nullable.GetUnderlyingType(ObjectType);
 
-            if (n != null &&
-                (n.IsPrimitive || n == typeof(DateTime) || n == typeof(String) || n == typeof(decimal))
+            if (underlyingType != null &&
+                (underlyingType.IsPrimitive || underlyingType == typeof(DateTime) || underlyingType == typeof(String) || underlyingType == typeof(decimal))
                 )
                 return true;
 
