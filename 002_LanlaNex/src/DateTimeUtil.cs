@@ -13,7 +13,7 @@ namespace LanlaNex
         /// </summary>
         public static T ValueFromObject<T>(this JObject token, string key, string exceptionMessage = null)
         {
-            var value = ((JToken)token).SelectToken(key);
+            var value = token.SelectToken(key);
 
             if (value != null)
             {

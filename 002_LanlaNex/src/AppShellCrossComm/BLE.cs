@@ -58,7 +58,7 @@ namespace LanlaNex.AppShellCrossComm
                             jw.Write("isDisabled", isDisabled);
                             jw.WriteEndObject();
                             jw.Flush();
-                            return Encoding.UTF8.GetString(stream.ToArray()); ;
+                            return Encoding.UTF8.GetString(stream.ToArray());
                         }
                     }
                 }
@@ -122,7 +122,7 @@ namespace LanlaNex.AppShellCrossComm
                                 jw.WriteNull();
                             jw.WriteEndObject();
                             jw.Flush();
-                            return Encoding.UTF8.GetString(stream.ToArray()); ;
+                            return Encoding.UTF8.GetString(stream.ToArray());
                         }
                     }
                 }
@@ -145,7 +145,7 @@ namespace LanlaNex.AppShellCrossComm
                             jw.Write("type", type);
                             jw.WriteEndObject();
                             jw.Flush();
-                            return Encoding.UTF8.GetString(stream.ToArray()); ;
+                            return Encoding.UTF8.GetString(stream.ToArray());
                         }
                     }
                 }

@@ -77,7 +77,7 @@ namespace LanlaNex.AppShellCrossComm
                             jw.Write("isDisabled", isDisabled);
                             jw.WriteEndObject();
                             jw.Flush();
-                            return Encoding.UTF8.GetString(stream.ToArray()); ;
+                            return Encoding.UTF8.GetString(stream.ToArray());
                         }
                     }
                 }
@@ -158,7 +158,7 @@ namespace LanlaNex.AppShellCrossComm
                             jw.Write(alarmNode, hasAlarm);
                             jw.WriteEndObject();
                             jw.Flush();
-                            return Encoding.UTF8.GetString(stream.ToArray()); ;
+                            return Encoding.UTF8.GetString(stream.ToArray());
                         }
                     }
                 }

@@ -65,7 +65,7 @@ namespace LanlaNex.AppWebCrossComm
                             jw.Write("permission", permission);
                             jw.WriteEndObject();
                             jw.Flush();
-                            return Encoding.UTF8.GetString(stream.ToArray()); ;
+                            return Encoding.UTF8.GetString(stream.ToArray());
                         }
                     }
                 }

@@ -6,7 +6,7 @@ namespace LanlaNex.Extensions
     {
 
         /// <summary>
-        /// xtension method that handles writing the name and value. If value is null it
+        /// Extension method that handles writing the name and value. If value is null it
         /// writes a null value.
         /// </summary>
         /// <param name="tw">JsonTextWriter</param>

@@ -95,7 +95,7 @@ public class CardRegistration
 		this.middleName = middleName;
 		this.lastName = lastName;
 		this.dob = dob;
-		this.doNotEmail = doNotEmail == true ? true : false ;
+		this.doNotEmail = doNotEmail == true;
 		this.email = email;
 		this.exists = exists;
 		this.id = id;

@@ -54,7 +54,7 @@ public class OnlineGiftConfig
 		this.shippingTypes = shippingTypes  ?? throw new ArgumentNullException();
 		this.settings = settings;
 		// A missing flag turns online loyalty registration off.
-		this.enableOnlineLoyaltyRegistration = enableOnlineLoyaltyRegistration == null ? false : (bool)enableOnlineLoyaltyRegistration;
+		this.enableOnlineLoyaltyRegistration = enableOnlineLoyaltyRegistration ?? false;
 	}
 }
 

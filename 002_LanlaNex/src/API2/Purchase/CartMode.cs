@@ -140,8 +140,8 @@ namespace LanlaNex.API2.Purchase
                             0, 0, 0,
                             DateTimeKind.Utc);
 
-                        dt = dt.AddSeconds((double)_unixTime);
-                        dt = dt.AddMinutes((double)expiryMinutes);
+                        dt = dt.AddSeconds(_unixTime);
+                        dt = dt.AddMinutes(expiryMinutes);
 
                         return dt;
 

@@ -11,7 +11,7 @@ namespace LanlaNex.API2.Purchase;
 /// </summary>
 public class SalesTaxCheckResponse : DataConverter
 {
-    [JsonConstructorAttribute]
+    [JsonConstructor]
     public SalesTaxCheckResponse(List<AuthenticatedUser> authenticatedUsers, decimal salesTax, SalesTaxDetails details,
         int? percentFeeTotalx100)
     {
@@ -28,11 +28,11 @@ public class SalesTaxCheckResponse : DataConverter
     {
         authenticatedUsers = new List<AuthenticatedUser>();
         // A missing or null node, or an absent key, gives a tax of zero instead of throwing.
-        salesTax = node?.GetValueOrNull<decimal?>("salesTax") ?? default(decimal);
+        salesTax = node?.GetValueOrNull<decimal?>("salesTax") ?? 0;
         details = new SalesTaxDetails(node?["details"]);
         // A missing fee gives 0 rather than null, so this path never yields a null
         // percentFeeTotalx100.
-        percentFeeTotalx100 = new int?(node?.GetValueOrNull<int?>("percentFeeTotalx100") ?? default(int));
+        percentFeeTotalx100 = node?.GetValueOrNull<int?>("percentFeeTotalx100") ?? 0;
     }
 
     [JSONKey("authenticatedUsers", true)]
@@ -56,7 +56,7 @@ public class SalesTaxCheckResponse : DataConverter
     /// </summary>
     public class SalesTaxDetails : DataConverter
     {
-        [JsonConstructorAttribute]
+        [JsonConstructor]
         public SalesTaxDetails(int concessionTaxx100, int ticketTaxx100)
         {
             concessionTax = concessionTaxx100;
@@ -66,8 +66,8 @@ public class SalesTaxCheckResponse : DataConverter
         public SalesTaxDetails(System.Text.Json.Nodes.JsonNode? node)
         {
             // Absent keys or a null node give zero.
-            concessionTax = node?.GetValueOrNull<int?>("concessionTaxx100") ?? default(int);
-            ticketTax = node?.GetValueOrNull<int?>("ticketTaxx100") ?? default(int);
+            concessionTax = node?.GetValueOrNull<int?>("concessionTaxx100") ?? 0;
+            ticketTax = node?.GetValueOrNull<int?>("ticketTaxx100") ?? 0;
         }
 
         [JSONKey("concessionTaxx100", true)]
