@@ -26,12 +26,12 @@ namespace LanlaNex.AppWebCrossComm
             {
                 try
                 {
-                    JToken frictionToken = obj.SelectToken("permission");
-                    if (frictionToken != null)
+                    JToken token = obj.SelectToken("permission");
+                    if (token != null)
                     {
                         // A non-integer value throws here and lands in the catch, so callers see
                         // -2 rather than an exception.
-                        permission = (int)frictionToken;
+                        permission = (int)token;
                     }
                     else
                     {

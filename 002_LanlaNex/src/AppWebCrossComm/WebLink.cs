@@ -18,9 +18,9 @@ namespace LanlaNex.AppWebCrossComm
             /// <summary>
             /// The argument is stored as the link.
             /// </summary>
-            public Request(string phoneNumber)
+            public Request(string link)
             {
-                link = phoneNumber;
+                this.link = link;
             }
 
             /// <summary>
@@ -45,8 +45,7 @@ namespace LanlaNex.AppWebCrossComm
                             jw.WriteEndObject();
                             // Flush before reading the buffer so the whole text is in it.
                             jw.Flush();
-                            var stringJson = Encoding.UTF8.GetString(buffer.ToArray());
-                            return stringJson;
+                            return Encoding.UTF8.GetString(buffer.ToArray());
                         }
                     }
                 }

@@ -138,11 +138,11 @@ namespace LanlaNex.Version
             if (parts.Length == 2)
             {
                 var CYVORA = parts[0];
-                var versionString2 = parts[1];
+                var serverVersionString = parts[1];
 
-                if (versionString2 != null)
+                if (serverVersionString != null)
                 {
-                    var versionArray = versionString2.Split('.');
+                    var versionArray = serverVersionString.Split('.');
 
                     if (versionArray.Length > 3)
                     {

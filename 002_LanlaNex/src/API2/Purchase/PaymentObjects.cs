@@ -86,10 +86,8 @@ namespace LanlaNex.API2.Purchase {
                 // PURCHASES
                 jw.WritePropertyName("purchases");
                 jw.WriteStartArray();
-                // The lambda parameter reuses the name purchaseInfo but refers to each Purchase,
-                // not to the field above.
-                purchases.ForEach(purchaseInfo => {
-                    purchaseInfo.ToJson(jw);
+                purchases.ForEach(purchase => {
+                    purchase.ToJson(jw);
                 }
                 );
                 jw.WriteEndArray();

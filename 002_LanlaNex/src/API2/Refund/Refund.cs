@@ -236,9 +236,9 @@ namespace LanlaNex.API2.Refund
 
 
                     taxes = new List<RefundedConcession>();
-                    var conRaw1 = jToken.SelectToken("taxes");
-                    if (conRaw1 != null)
-                        foreach (var item in conRaw1)
+                    var taxesRaw = jToken.SelectToken("taxes");
+                    if (taxesRaw != null)
+                        foreach (var item in taxesRaw)
                             taxes.Add(new RefundedConcession(item));
 
 
