@@ -23,8 +23,7 @@ namespace LanlaNex.API2
         /// </summary>
         public List<int[]> getFormattedPercents(int max = 5)
         {
-            var chunked = suggestedPercents.Chunk(max).ToList();
-            return chunked;
+            return suggestedPercents.Chunk(max).ToList();
         }
 
         /// <summary>

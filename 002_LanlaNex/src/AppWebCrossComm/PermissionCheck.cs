@@ -128,8 +128,7 @@ namespace LanlaNex.AppWebCrossComm
                             // Flushing before reading the buffer is required, or the StreamWriter
                             // may still hold part of the text.
                             jw.Flush();
-                            var stringJson = Encoding.UTF8.GetString(buffer.ToArray());
-                            return stringJson;
+                            return Encoding.UTF8.GetString(buffer.ToArray());
                         }
                     }
                 }
@@ -200,8 +199,7 @@ namespace LanlaNex.AppWebCrossComm
 
                             jw.WriteEndObject();
                             jw.Flush();
-                            var stringJson = Encoding.UTF8.GetString(buffer.ToArray());
-                            return stringJson;
+                            return Encoding.UTF8.GetString(buffer.ToArray());
                         }
                     }
                 }

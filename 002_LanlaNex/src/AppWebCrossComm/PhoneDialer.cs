@@ -49,8 +49,7 @@ namespace LanlaNex.AppWebCrossComm
                             jw.Write("phoneNumber", phoneNumber);
                             jw.WriteEndObject();
                             jw.Flush();
-                            var stringJson = Encoding.UTF8.GetString(buffer.ToArray());
-                            return stringJson;
+                            return Encoding.UTF8.GetString(buffer.ToArray());
                         }
                     }
                 }

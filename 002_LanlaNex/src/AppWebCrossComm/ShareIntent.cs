@@ -64,8 +64,7 @@ namespace LanlaNex.AppWebCrossComm
                         jw.WriteEndObject();
                         // Flush before reading the buffer so no text is lost.
                         jw.Flush();
-                        var stringJson = Encoding.UTF8.GetString(buffer.ToArray());
-                        return stringJson;
+                        return Encoding.UTF8.GetString(buffer.ToArray());
                     }
                 }
             }

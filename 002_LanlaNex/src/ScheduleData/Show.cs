@@ -45,10 +45,9 @@ public class Show
         }
         // A setting of 0 or below passes the bounds check above and then indexes out of range.
         int info = this.info[setting - 1];
-        int index = bit;
         // bit must be from 0 to 30 for the test to work. With 1 << 31 the result is negative, so
         // "> 0" reports false.
-        return (info & (1 << index)) > 0;
+        return (info & (1 << bit)) > 0;
     }
 
     public bool isAmenityEnabled(Amenity amenity)
@@ -83,12 +82,11 @@ public class Show
                 // A show stays on sale for this many minutes after it starts. With 15 minutes, a
                 // show that started 10 minutes ago is not past.
                 int available = parent?.parent?.salesAfterShowtimeMinutes ?? 0;
-                var UTCTime = ShowUTCTime;
                 DateTime currentFudgedTime = DateTime.UtcNow.AddMinutes(-available);
 
                 // If there is no time zone offset, the local show time is compared directly with
                 // UTC.
-                if (UTCTime is DateTime showTime)
+                if (ShowUTCTime is DateTime showTime)
                 {
                     // The result is cached on first read, so a Show kept around later will not
                     // flip to past on its own.

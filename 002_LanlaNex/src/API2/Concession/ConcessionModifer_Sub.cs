@@ -46,11 +46,9 @@ namespace LanlaNex.API2.Concession
             foreach(var i in sub.options)
                 opts.Add(i);
 
-            var newC = new ConcessionModifer_Sub
+            return new ConcessionModifer_Sub
                 (sub.itemId, sub.subId, sub.displayText, sub.extraPricex100,
                 opts, sub.sortIndex, sub.subModifyDatabaseId, sub.subText, sub.amountx100, sub.cooktimeSecs);
-
-            return newC;
 
         }
 

@@ -41,8 +41,7 @@ public class ItemCredit
 		this.id = id;
 		this.itemNameId = itemNameId;
 		this.amount = amount;
-		var d = TimeSpan.FromMilliseconds(expires);
-		this.expires = dtEpoch + d;
+		this.expires = dtEpoch + TimeSpan.FromMilliseconds(expires);
 		// A zero expiry means it never expires (false), where TicketCredit gives null. A negative
 		// offset still gives null.
 		if (expires == 0)
@@ -50,8 +49,7 @@ public class ItemCredit
 		else if (this.expires > dtEpoch)
 			this.isExpired = this.expires < DateTime.UtcNow;
 		else this.isExpired = null;
-		var v = TimeSpan.FromMilliseconds(validAfter);
-		this.validAfter = dtEpoch + v;
+		this.validAfter = dtEpoch + TimeSpan.FromMilliseconds(validAfter);
 		if (this.validAfter > dtEpoch)
 			isValid = this.validAfter < DateTime.UtcNow;
 		else isValid = true;

@@ -45,13 +45,11 @@ public class TicketCredit
 
 		this.id = id;
 		this.amount = amount;
-		var d = TimeSpan.FromMilliseconds(expired);
-		this.expired = dtEpoch + d;
+		this.expired = dtEpoch + TimeSpan.FromMilliseconds(expired);
 		if (this.expired > dtEpoch)
 			expiredState = this.expired < DateTime.UtcNow;
 		else expiredState = null;
-		var v = TimeSpan.FromMilliseconds(validAfter);
-		this.validAfter = dtEpoch + v;
+		this.validAfter = dtEpoch + TimeSpan.FromMilliseconds(validAfter);
 		// A validAfter of zero or less counts as valid at once.
 		if (this.validAfter > dtEpoch)
 			isValid = this.validAfter  < DateTime.UtcNow;

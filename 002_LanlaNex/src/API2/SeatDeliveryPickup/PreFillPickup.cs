@@ -23,8 +23,7 @@ namespace LanlaNex.API2.SeatDeliveryPickup
                         // Flush before reading the buffer, or text held in the StreamWriter is
                         // lost.
                         jw.Flush();
-                        var stringJson = Encoding.UTF8.GetString(buffer.ToArray());
-                        return stringJson;
+                        return Encoding.UTF8.GetString(buffer.ToArray());
                     }
                 }
             }
@@ -111,8 +110,7 @@ namespace LanlaNex.API2.SeatDeliveryPickup
                         {
                             ToJson(jw);
                             jw.Flush();
-                            var stringJson = Encoding.UTF8.GetString(buffer.ToArray());
-                            return stringJson;
+                            return Encoding.UTF8.GetString(buffer.ToArray());
                         }
                     }
                 }
@@ -138,8 +136,7 @@ namespace LanlaNex.API2.SeatDeliveryPickup
                             jw.Write("seatId", id);
                             jw.WriteEndObject();
                             jw.Flush();
-                            var stringJson = Encoding.UTF8.GetString(buffer.ToArray());
-                            return stringJson;
+                            return Encoding.UTF8.GetString(buffer.ToArray());
                         }
                     }
                 }
@@ -203,8 +200,7 @@ namespace LanlaNex.API2.SeatDeliveryPickup
                             jw.Write("worked", worked);
                             jw.WriteEndObject();
                             jw.Flush();
-                            var stringJson = Encoding.UTF8.GetString(buffer.ToArray());
-                            return stringJson;
+                            return Encoding.UTF8.GetString(buffer.ToArray());
                         }
                     }
                 }
