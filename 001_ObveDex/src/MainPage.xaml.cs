@@ -14,7 +14,7 @@ namespace ObveDex
                 // The handler is attached before InitializeComponent, so a connectivity change can
                 // fire while the named views are still null. ToggleInetConnection swallows that
                 // failure.
-                Connectivity.Current.ConnectivityChanged += ConnectivityChanger;
+                Connectivity.Current.ConnectivityChanged += OnConnectivityChanged;
             }
             catch { }
             InitializeComponent();
@@ -25,7 +25,7 @@ namespace ObveDex
             InitPage();
         }
 
-        private void ConnectivityChanger(object? sender, ConnectivityChangedEventArgs args)
+        private void OnConnectivityChanged(object? sender, ConnectivityChangedEventArgs args)
         {
             InitPage();
         }

@@ -2,13 +2,13 @@ namespace ObveDex.Platforms
 {
     public class JSBridge : Java.Lang.Object
     {
-        readonly WeakReference<TELSAVELWebViewHandler> hybridWebViewRenderer;
+        readonly WeakReference<TELSAVELWebViewHandler> webViewHandler;
 
         /// <summary>
         /// Holds the handler weakly so this Java-side bridge never keeps it alive.
         /// </summary>
-        internal JSBridge(TELSAVELWebViewHandler hybridRenderer) =>
-            hybridWebViewRenderer = new WeakReference<TELSAVELWebViewHandler>(hybridRenderer);
+        internal JSBridge(TELSAVELWebViewHandler handler) =>
+            webViewHandler = new WeakReference<TELSAVELWebViewHandler>(handler);
 
         /// <summary>
         /// Page scripts call this as invokeAction; calls that arrive after the handler has been
@@ -18,9 +18,9 @@ namespace ObveDex.Platforms
         [Java.Interop.Export("invokeAction")]
         public void InvokeAction(string data)
         {
-            if (hybridWebViewRenderer != null && hybridWebViewRenderer.TryGetTarget(out var renderer))
+            if (webViewHandler != null && webViewHandler.TryGetTarget(out var handler))
             {
-                renderer.VirtualView.InvokeAction(data);
+                handler.VirtualView.InvokeAction(data);
             }
         }
     }
