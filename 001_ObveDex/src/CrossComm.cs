@@ -50,7 +50,7 @@ namespace ObveDex
             try
             {
                 // Every case label must be upper case, because type was upper-cased above.
-                switch (type.ToString().ToUpper())
+                switch (type)
                 {
                     case "NFC_START":
                         // Handlers declared async void run only up to their first await inside
@@ -248,20 +248,20 @@ namespace ObveDex
 
         public static void HapticStart(JObject postData)
         {
-            bool isPost = false;
+            bool isLong = false;
             try
             {
                 // If "isLong" is present but cannot be cast to bool, the cast throws, is
                 // swallowed, and a Click is used.
-                var isPostSel = postData.SelectToken("isLong");
-                if (isPostSel != null)
+                var isLongToken = postData.SelectToken("isLong");
+                if (isLongToken != null)
                 {
-                    isPost = (bool)isPostSel;
+                    isLong = (bool)isLongToken;
                 }
             }
             catch { }
 
-            var hapticFeedbackType = isPost ?
+            var hapticFeedbackType = isLong ?
             Microsoft.Maui.Devices.HapticFeedbackType.LongPress :
             Microsoft.Maui.Devices.HapticFeedbackType.Click;
 
@@ -284,14 +284,14 @@ namespace ObveDex
         {
             // The location is fetched whether or not permission is granted. The status is reported
             // next to the result so the page can tell the two apart.
-            PermissionStatus var = await Permissions.CheckStatusAsync<Permissions.LocationWhenInUse>();
-            bool isEnabled = (var == PermissionStatus.Granted);
+            PermissionStatus status = await Permissions.CheckStatusAsync<Permissions.LocationWhenInUse>();
+            bool isEnabled = (status == PermissionStatus.Granted);
             return new Communication.GPS(await webView.GetLocationAsync(), isEnabled).ToJson();
         }
 
         public static async void PermissionCheck(TELSAVELWebView view, JObject postData)
         {
-            var x = new LanlaNex.AppWebCrossComm.PermissionCheck.Request(postData);
+            var request = new LanlaNex.AppWebCrossComm.PermissionCheck.Request(postData);
 
             // The checks run on the main thread. Each check has its own try, so one failure leaves
             // only that field null while the rest are still reported.
@@ -315,14 +315,14 @@ namespace ObveDex
                 catch (Exception ex) { Console.WriteLine("PermissionCheck ex=" + ex.Message); }
                 try
                 {
-                    var notifyPermission_android = MainActivity?.CheckCoarseLocation();
-                    CLocation = AndroidPermissionConv(notifyPermission_android);
+                    var coarseLocation_android = MainActivity?.CheckCoarseLocation();
+                    CLocation = AndroidPermissionConv(coarseLocation_android);
                 }
                 catch (Exception ex) { Console.WriteLine("PermissionCheck ex=" + ex.Message); }
                 try
                 {
-                    var notifyPermission_android = MainActivity?.CheckFineLocation();
-                    FLocation = AndroidPermissionConv(notifyPermission_android);
+                    var fineLocation_android = MainActivity?.CheckFineLocation();
+                    FLocation = AndroidPermissionConv(fineLocation_android);
                 }
                 catch (Exception ex) { Console.WriteLine("PermissionCheck ex=" + ex.Message); }
 
@@ -365,7 +365,7 @@ namespace ObveDex
 
         public static async void GetLocationAlwaysPermission(TELSAVELWebView webview)
         {
-            var var = await Microsoft.Maui.ApplicationModel.MainThread.InvokeOnMainThreadAsync(async () =>
+            var status = await Microsoft.Maui.ApplicationModel.MainThread.InvokeOnMainThreadAsync(async () =>
             {
                 var perm = await Permissions.CheckStatusAsync<Permissions.LocationAlways>();
                 // The user is prompted only when access is neither Granted nor Limited, so repeat
@@ -377,17 +377,17 @@ namespace ObveDex
 
             // The enum is sent as its integer value, so the page depends on the PermissionStatus
             // numbering.
-            webview.SubmitCrossCommCommand(new LanlaNex.AppWebCrossComm.AccessLocationAlwaysPermission.Response((int)var).ToJson());
+            webview.SubmitCrossCommCommand(new LanlaNex.AppWebCrossComm.AccessLocationAlwaysPermission.Response((int)status).ToJson());
         }
 
         public static async void OpenWebLink(JObject postData)
         {
-            LanlaNex.AppWebCrossComm.WebLink.Request x = new LanlaNex.AppWebCrossComm.WebLink.Request(postData);
+            LanlaNex.AppWebCrossComm.WebLink.Request request = new LanlaNex.AppWebCrossComm.WebLink.Request(postData);
             try
             {
                 // A malformed or relative link throws here, and the exception is swallowed, so
                 // nothing opens and the page gets no reply.
-                Uri uri = new Uri(x.link);
+                Uri uri = new Uri(request.link);
                 await Browser.OpenAsync(uri, BrowserLaunchMode.SystemPreferred);
             }
             catch { }
@@ -395,11 +395,11 @@ namespace ObveDex
 
         public static void DialPhone(JObject postData)
         {
-            LanlaNex.AppWebCrossComm.PhoneDialer.Request x = new LanlaNex.AppWebCrossComm.PhoneDialer.Request(postData);
+            LanlaNex.AppWebCrossComm.PhoneDialer.Request request = new LanlaNex.AppWebCrossComm.PhoneDialer.Request(postData);
             // Numbers that are empty or whitespace-only are ignored without a reply.
-            if (string.IsNullOrWhiteSpace(x.phoneNumber) != true)
+            if (string.IsNullOrWhiteSpace(request.phoneNumber) != true)
             {
-                MainActivity.DialPhone(x);
+                MainActivity.DialPhone(request);
             }
         }
 

@@ -92,9 +92,7 @@ namespace ObveDex
             // bypassed.
             int cacheBurstInt = new Random().Next(1000000);
             string domain = "https://app.tickets.example/";
-            string platform = "unknown";
-
-            platform = "android";
+            string platform = "android";
 
             string qsArgs = string.Empty;
             if(loadedUri != null && !string.IsNullOrWhiteSpace(loadedUri.Query))
